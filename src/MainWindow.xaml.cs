@@ -7,6 +7,7 @@ using System.Threading;
 using System.Timers;
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Media.Animation;
     
 
 namespace RalraTro
@@ -18,6 +19,7 @@ namespace RalraTro
     {
         private bool closeCompleted = false;
         bool isupdatingfromold = false;
+        private Storyboard FormFadeOut => (Storyboard)FindResource("FormFadeOut");
         public MainWindow()
         {
             InitializeComponent();
