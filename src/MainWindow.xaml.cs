@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -73,7 +74,7 @@ namespace RalraTro
                 var th = new Thread(() =>
                 {
 
-                    string url = "https://downloads.example/program/AlneVan.exe";
+                    string url = ConfigurationManager.AppSettings["DownloadUrl"];
                     string outputPath = "AlneVan.exe";
 
                     WebClient wc = new WebClient();
@@ -90,7 +91,7 @@ namespace RalraTro
                 var th = new Thread(() =>
                 {
 
-                    string url = "https://downloads.example/program/AlneVan.exe";
+                    string url = ConfigurationManager.AppSettings["DownloadUrl"];
                     string outputPath = "AlneVan\\AlneVan.exe";
 
                     WebClient wc = new WebClient();
