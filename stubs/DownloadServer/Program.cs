@@ -11,11 +11,6 @@ namespace DownloadServer
     {
         static void Main(string[] args)
         {
-            if (args.Length == 0)
-            {
-                Console.WriteLine("Usage: DownloadServer <file> [<prefix>]");
-                return;
-            }
             string prefix = args.Length > 1 ? args[1] : "http://127.0.0.1:8080/";
             HttpListener listener = new HttpListener();
             listener.Prefixes.Add(prefix);
