@@ -124,6 +124,11 @@ namespace RalraTro
         {
             this.Dispatcher.Invoke(() =>
             {
+                if (e.Error != null || e.Cancelled)
+                {
+                    title.Content = "AlneVan İndirilemedi.";
+                    return;
+                }
                 title.Content = "AlneVan Başarıyla İndirildi.";
                 if (isupdatingfromold)
                 {
