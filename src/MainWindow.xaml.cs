@@ -31,6 +31,7 @@ namespace RalraTro
                 foreach (var process in Process.GetProcessesByName("AlneVan"))
                 {
                     process.Kill();
+                    process.WaitForExit();
                 }
                 
 
