@@ -64,7 +64,10 @@ namespace RalraTro
         }
         private void Window_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            DragMove();
+            if (e.LeftButton == MouseButtonState.Pressed)
+            {
+                DragMove();
+            }
         }
 
         private void ProgressBar_Loaded(object sender, RoutedEventArgs e)
