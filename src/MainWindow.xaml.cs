@@ -82,8 +82,8 @@ namespace RalraTro
                     string outputPath = "AlneVan.exe";
 
                     WebClient wc = new WebClient();
-                    wc.DownloadProgressChanged += Deneme_DownloadProgressChanged;
-                    wc.DownloadFileCompleted += Deneme_DownloadFileCompleted;
+                    wc.DownloadProgressChanged += WebClient_DownloadProgressChanged;
+                    wc.DownloadFileCompleted += WebClient_DownloadFileCompleted;
                     wc.DownloadFileAsync(new Uri(url), outputPath);
                 });
                 th.Start();
@@ -99,8 +99,8 @@ namespace RalraTro
                     string outputPath = "AlneVan\\AlneVan.exe";
 
                     WebClient wc = new WebClient();
-                    wc.DownloadProgressChanged += Deneme_DownloadProgressChanged;
-                    wc.DownloadFileCompleted += Deneme_DownloadFileCompleted;
+                    wc.DownloadProgressChanged += WebClient_DownloadProgressChanged;
+                    wc.DownloadFileCompleted += WebClient_DownloadFileCompleted;
                     wc.DownloadFileAsync(new Uri(url), outputPath);
                 });
                 th.Start();
@@ -109,7 +109,7 @@ namespace RalraTro
 
         }
 
-        private void Deneme_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
+        private void WebClient_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
             this.Dispatcher.Invoke(() =>
             {
@@ -124,7 +124,7 @@ namespace RalraTro
 
         }
 
-        private void Deneme_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
+        private void WebClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
             this.Dispatcher.Invoke(() =>
             {
