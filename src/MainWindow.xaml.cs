@@ -113,12 +113,12 @@ namespace RalraTro
         {
             this.Dispatcher.Invoke(() =>
             {
-                double bytesIn = double.Parse(e.BytesReceived.ToString());
-                double totalBytes = double.Parse(e.TotalBytesToReceive.ToString());
+                double bytesIn = e.BytesReceived;
+                double totalBytes = e.TotalBytesToReceive;
                 double percentage = bytesIn / totalBytes * 100;
                 prog.Content = e.BytesReceived.ToString() + " / " +
                    e.TotalBytesToReceive.ToString() + " Kadarı indirildi";
-                bar.Value = int.Parse(Math.Truncate(percentage).ToString());
+                bar.Value = Math.Truncate(percentage);
 
             });
 
